@@ -713,6 +713,7 @@ namespace BlackJackMe
                 {
                     win.Text = "IT's a Tie";
                     firsttap = true;
+                    EnableButns();
                 }
                 else
                 {
