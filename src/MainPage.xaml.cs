@@ -396,6 +396,11 @@ namespace BlackJackMe
                                 my2ndScore++;
                             }
                         }
+                        else
+                        {
+                            my2ndScore = myScore + 1;
+                            myScore += val;
+                        }
                     }
                     else
                     {
@@ -444,8 +449,8 @@ namespace BlackJackMe
                 else myPoints.Text = String.Format("{0}({1})", myScore, my2ndScore);
 
                 CheckifBusted();
-                // A doubled hand gets exactly one card and then stands automatically.
-                if (dblpressed)
+                // A doubled hand gets exactly one card and then stands, unless it busted.
+                if (dblpressed && !ibusted)
                 {
                     StandBTN_Click(StandBTN, e);
                 }
@@ -642,6 +647,11 @@ namespace BlackJackMe
                                     op2ndScore++;
                                 }
                             }
+                            else
+                            {
+                                op2ndScore = opponentsScore + 1;
+                                opponentsScore += val;
+                            }
                         }
                         else
                         {
@@ -661,33 +671,38 @@ namespace BlackJackMe
                     opPos++;
                     temp.Add(mainDeck[0]);
                     mainDeck.RemoveAt(0);
+                }
 
-
-                    if (opponentsScore > 21)
+                // Over 21 with an ace, the dealer's hand switches to the hard total, as the player's
+                // does.
+                if (opponentsScore > 21 && ophadace && op2ndScore <= 21)
+                {
+                    opponentsScore = op2ndScore;
+                }
+                if (opponentsScore > 21)
+                {
+                    hebusted = true;
+                    printwin();
+                }
+                // The dealer stops at 17 or above. This check also runs after the hidden card, so a
+                // dealer with 17 or more on two cards draws no more.
+                if (opponentsScore >= 17)
+                {
+                    opstands = true;
+                }
+                // A dealer 21 against a player 21 is a tie, with no cash change.
+                if (opponentsScore == 21)
+                {
+                    if (myScore == 21)
                     {
-                        hebusted = true;
-                        printwin();
+                        win.Text = "Tie";
+                        firsttap = true;
                     }
-                    // The dealer stops at 16 or above. This check runs only after the hidden card,
-                    // so a dealer with 16 or more on two cards still draws once.
-                    if (opponentsScore >= 16)
+                    else
                     {
-                        opstands = true;
-                    }
-                    // A dealer 21 against a player 21 is a tie, with no cash change.
-                    if (opponentsScore == 21)
-                    {
-                        if (myScore == 21)
-                        {
-                            win.Text = "Tie";
-                            firsttap = true;
-                        }
-                        else
-                        {
-                            opwon = true;
-                            printFailure();
+                        opwon = true;
+                        printFailure();
 
-                        }
                     }
                 }
             }
