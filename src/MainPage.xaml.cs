@@ -30,7 +30,7 @@ namespace BlackJackMe
         /// Cards dealt this round. ResetValues moves them back into mainDeck before reshuffling, so
         /// all 52 cards are reused every round.
         /// </summary>
-        List<BitmapImage> temp = new List<BitmapImage>();
+        List<BitmapImage> dealtCards = new List<BitmapImage>();
         /// <summary>
         /// True when the next deck tap starts a new round. It is set again by every path that ends
         /// a round.
@@ -142,8 +142,8 @@ namespace BlackJackMe
 
             // The order matters: the dealt cards must be merged back before shuffling, or the deck
             // shrinks by the number of cards dealt each round.
-            mainDeck.AddRange(temp);
-            temp.Clear();
+            mainDeck.AddRange(dealtCards);
+            dealtCards.Clear();
             mainDeck = ShuffleList(mainDeck);
         }
 
@@ -307,10 +307,10 @@ namespace BlackJackMe
                 if (!hadace) myPoints.Text = myScore.ToString();
                 else myPoints.Text = String.Format("{0}({1})", myScore, my2ndScore);
 
-                // The opening player cards are recorded in temp before removal, so ResetValues can
+                // The opening player cards are recorded in dealtCards before removal, so ResetValues can
                 // return them to the deck.
-                temp.Add(mainDeck[0]);
-                temp.Add(mainDeck[1]);
+                dealtCards.Add(mainDeck[0]);
+                dealtCards.Add(mainDeck[1]);
                 mainDeck.RemoveAt(0);
                 mainDeck.RemoveAt(0);
 
@@ -351,7 +351,7 @@ namespace BlackJackMe
 
                 hisPoints.Text = opponentsScore.ToString();
 
-                temp.Add(mainDeck[0]);
+                dealtCards.Add(mainDeck[0]);
                 mainDeck.RemoveAt(0);
 
                 // A natural settles the round at once, at 3:2, before the dealer's hidden card is
@@ -419,7 +419,7 @@ namespace BlackJackMe
                     myScore += val;
                 }
                 myPos++;
-                temp.Add(mainDeck[0]);
+                dealtCards.Add(mainDeck[0]);
                 mainDeck.RemoveAt(0);
 
                 // Over 21 with an ace, the hand switches to the hard total. Without an ace, or if
@@ -615,7 +615,7 @@ namespace BlackJackMe
                     }
                     opPos++;
 
-                    temp.Add(mainDeck[0]);
+                    dealtCards.Add(mainDeck[0]);
                     mainDeck.RemoveAt(0);
                     op2nd = false;
                 }
@@ -669,7 +669,7 @@ namespace BlackJackMe
                         opponentsScore += val;
                     }
                     opPos++;
-                    temp.Add(mainDeck[0]);
+                    dealtCards.Add(mainDeck[0]);
                     mainDeck.RemoveAt(0);
                 }
 
