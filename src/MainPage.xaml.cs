@@ -52,7 +52,7 @@ namespace BlackJackMe
         /// <summary>
         /// Scratch value holding the number parsed from a card's file name.
         /// </summary>
-        int tmpScore = 0;
+        int cardNumber = 0;
         /// <summary>
         /// Player total counting one ace as 11 where possible. my2ndScore holds the total with aces
         /// as 1, and it is meaningful only when hadace is set.
@@ -116,7 +116,7 @@ namespace BlackJackMe
             hebusted = false;
             opstands = false;
             hadace = false;
-            tmpScore = 0;
+            cardNumber = 0;
             myScore = 0;
             dblpressed = false;
             opponentsScore = 0;
@@ -243,13 +243,13 @@ namespace BlackJackMe
                 //first it distributes 2 cards to the player
                 myDeck[myPos % myDeck.Count].Source = mainDeck[0];
                 //find out and add its value to total
-                if (!Int32.TryParse(mainDeck[0].UriSource.ToString().Substring(6, 2), out tmpScore))
+                if (!Int32.TryParse(mainDeck[0].UriSource.ToString().Substring(6, 2), out cardNumber))
                 {
-                    tmpScore = Int32.Parse(mainDeck[0].UriSource.ToString().Substring(6, 1));
+                    cardNumber = Int32.Parse(mainDeck[0].UriSource.ToString().Substring(6, 1));
                 }
                 // CardValue returns 11 for an ace. The ace branch keeps 11 in myScore and 1 in
                 // my2ndScore.
-                var val = CardValue(tmpScore);
+                var val = CardValue(cardNumber);
                 if (val == 11)
                 {
                     hadace = true;
@@ -263,11 +263,11 @@ namespace BlackJackMe
                 myPos++;
 
                 myDeck[myPos % myDeck.Count].Source = mainDeck[1];
-                if (!Int32.TryParse(mainDeck[1].UriSource.ToString().Substring(6, 2), out tmpScore))
+                if (!Int32.TryParse(mainDeck[1].UriSource.ToString().Substring(6, 2), out cardNumber))
                 {
-                    tmpScore = Int32.Parse(mainDeck[1].UriSource.ToString().Substring(6, 1));
+                    cardNumber = Int32.Parse(mainDeck[1].UriSource.ToString().Substring(6, 1));
                 }
-                val = CardValue(tmpScore);
+                val = CardValue(cardNumber);
                 if (val == 11)
                 {
                     // Two aces make 12 soft (11+1) and 2 hard (1+1), because both cannot count as
@@ -318,11 +318,11 @@ namespace BlackJackMe
                 opponentsDeck[opPos % opponentsDeck.Count].Source = mainDeck[0];
                 //find out and add its value to total
 
-                if (!Int32.TryParse(mainDeck[0].UriSource.ToString().Substring(6, 2), out tmpScore))
+                if (!Int32.TryParse(mainDeck[0].UriSource.ToString().Substring(6, 2), out cardNumber))
                 {
-                    tmpScore = Int32.Parse(mainDeck[0].UriSource.ToString().Substring(6, 1));
+                    cardNumber = Int32.Parse(mainDeck[0].UriSource.ToString().Substring(6, 1));
                 }
-                var val2 = CardValue(tmpScore);
+                var val2 = CardValue(cardNumber);
                 if (val2 == 11)
                 {
                     ophadace = true;
@@ -369,11 +369,11 @@ namespace BlackJackMe
                 dbl.Visibility = System.Windows.Visibility.Collapsed;
 
                 myDeck[myPos % myDeck.Count].Source = mainDeck[0];
-                if (!Int32.TryParse(mainDeck[0].UriSource.ToString().Substring(6, 2), out tmpScore))
+                if (!Int32.TryParse(mainDeck[0].UriSource.ToString().Substring(6, 2), out cardNumber))
                 {
-                    tmpScore = Int32.Parse(mainDeck[0].UriSource.ToString().Substring(6, 1));
+                    cardNumber = Int32.Parse(mainDeck[0].UriSource.ToString().Substring(6, 1));
                 }
-                var val = CardValue(tmpScore);
+                var val = CardValue(cardNumber);
                 if (val == 11)
                 {
                     if (hadace)
@@ -528,47 +528,47 @@ namespace BlackJackMe
         /// (11), 5–20 are tens, 21–24 are nines, and so on down to 49–52 as twos. Any other number
         /// gives 0.
         /// </summary>
-        private int CardValue(int tmpScore)
+        private int CardValue(int cardNumber)
         {
             int val = 0;
             #region score declarer
-            if (tmpScore >= 1 && tmpScore <= 4)
+            if (cardNumber >= 1 && cardNumber <= 4)
             {
                 val = 11;
             }
-            if (tmpScore >= 5 && tmpScore <= 20)
+            if (cardNumber >= 5 && cardNumber <= 20)
             {
                 val = 10;
             }
-            if (tmpScore >= 21 && tmpScore <= 24)
+            if (cardNumber >= 21 && cardNumber <= 24)
             {
                 val = 9;
             }
-            if (tmpScore >= 25 && tmpScore <= 28)
+            if (cardNumber >= 25 && cardNumber <= 28)
             {
                 val = 8;
             }
-            if (tmpScore >= 29 && tmpScore <= 32)
+            if (cardNumber >= 29 && cardNumber <= 32)
             {
                 val = 7;
             }
-            if (tmpScore >= 33 && tmpScore <= 36)
+            if (cardNumber >= 33 && cardNumber <= 36)
             {
                 val = 6;
             }
-            if (tmpScore >= 37 && tmpScore <= 40)
+            if (cardNumber >= 37 && cardNumber <= 40)
             {
                 val = 5;
             }
-            if (tmpScore >= 41 && tmpScore <= 44)
+            if (cardNumber >= 41 && cardNumber <= 44)
             {
                 val = 4;
             }
-            if (tmpScore >= 45 && tmpScore <= 48)
+            if (cardNumber >= 45 && cardNumber <= 48)
             {
                 val = 3;
             }
-            if (tmpScore >= 49 && tmpScore <= 52)
+            if (cardNumber >= 49 && cardNumber <= 52)
             {
                 val = 2;
             }
@@ -586,11 +586,11 @@ namespace BlackJackMe
                 if (op2nd)
                 {
                     opponentsDeck[opPos % opponentsDeck.Count].Source = mainDeck[0];
-                    if (!Int32.TryParse(mainDeck[0].UriSource.ToString().Substring(6, 2), out tmpScore))
+                    if (!Int32.TryParse(mainDeck[0].UriSource.ToString().Substring(6, 2), out cardNumber))
                     {
-                        tmpScore = Int32.Parse(mainDeck[0].UriSource.ToString().Substring(6, 1));
+                        cardNumber = Int32.Parse(mainDeck[0].UriSource.ToString().Substring(6, 1));
                     }
-                    var val = CardValue(tmpScore);
+                    var val = CardValue(cardNumber);
                     if (val == 11)
                     {
                         if (ophadace)
@@ -622,11 +622,11 @@ namespace BlackJackMe
                 else
                 {
                     opponentsDeck[opPos % opponentsDeck.Count].Source = mainDeck[0];
-                    if (!Int32.TryParse(mainDeck[0].UriSource.ToString().Substring(6, 2), out tmpScore))
+                    if (!Int32.TryParse(mainDeck[0].UriSource.ToString().Substring(6, 2), out cardNumber))
                     {
-                        tmpScore = Int32.Parse(mainDeck[0].UriSource.ToString().Substring(6, 1));
+                        cardNumber = Int32.Parse(mainDeck[0].UriSource.ToString().Substring(6, 1));
                     }
-                    var val = CardValue(tmpScore);
+                    var val = CardValue(cardNumber);
                     if (val == 11)
                     {
                         if (ophadace)
