@@ -322,8 +322,8 @@ namespace BlackJackMe
                 {
                     cardNumber = Int32.Parse(mainDeck[0].UriSource.ToString().Substring(6, 1));
                 }
-                var val2 = CardValue(cardNumber);
-                if (val2 == 11)
+                val = CardValue(cardNumber);
+                if (val == 11)
                 {
                     ophadace = true;
                     op2ndScore = 1;
@@ -331,7 +331,7 @@ namespace BlackJackMe
                 }
                 else
                 {
-                    opponentsScore += val2;
+                    opponentsScore += val;
                 }
 
                 opPos++;
