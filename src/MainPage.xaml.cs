@@ -507,8 +507,8 @@ namespace BlackJackMe
         private void printblackjack()
         {
             win.Text = "BLACKJACK!";
-            // A natural pays 3:2, rounded. For a bet of 5 the win is 5 + 3 = 8 (2.5 rounds to the
-            // even 2 under the default rounding, plus 5 is 7, so see the worked value below).
+            // A natural pays 3:2, rounded. For a bet of 5 the win is 5 + 2 = 7, as 2.5 rounds to
+            // the even 2 under the default rounding.
             cash += currentbet + (int)Math.Round(currentbet/2.0);
             ShowButtonz();
             
